@@ -11,6 +11,15 @@ namespace Telerik.Web.UI
 {
     public class RadScriptManager : ScriptManager
     {
+        /// <summary>
+        /// Registers a submit statement holding the form's onsubmit, as .NET does and Mono does not, so that
+        /// the AJAX script, which cancels a submit whose onsubmit is not true, lets the button post.
+        /// </summary>
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            this.Page.ClientScript.RegisterOnSubmitStatement(typeof(ScriptManager), "onsubmit", this.Page.Form.Attributes["onsubmit"] + "null;");
+        }
     }
 
     public class RadAjaxManager : Control
@@ -97,9 +106,6 @@ namespace Telerik.Web.UI
 
         public DataControlFieldCollection Columns { get; }
 
-        /// <summary>
-        /// Sort expressions such as "LastTrade ASC", applied in order on the next bind.
-        /// </summary>
         public List<string> SortExpressions { get; } = new List<string>();
     }
 
@@ -126,8 +132,7 @@ namespace Telerik.Web.UI
     public delegate void GridCommandEventHandler(object source, GridCommandEventArgs e);
 
     /// <summary>
-    /// A GridView whose rows come from NeedDataSource on the first request, on Rebind and on
-    /// sorting, and are kept in view state between; the rows whose checkbox is checked are selected.
+    /// A GridView bound from NeedDataSource on the first request, on Rebind and on sorting.
     /// </summary>
     public class RadGrid : GridView
     {

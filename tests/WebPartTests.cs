@@ -8,9 +8,6 @@ using NUnit.Framework;
 
 namespace RadGridAutoRefreshWebPart.Tests
 {
-    /// <summary>
-    /// Uses the page that "make test" serves as a browser does: each test opens it anew and posts it back.
-    /// </summary>
     [TestFixture]
     public class WebPartTests
     {
@@ -80,7 +77,7 @@ namespace RadGridAutoRefreshWebPart.Tests
             StringAssert.Contains("value=\"A text field control\"", this.page);
             StringAssert.Contains("value=\"Submit selection\"", this.page);
             StringAssert.Contains("<span id=\"WebPart1_selectionLable\"></span>", this.page);
-            StringAssert.Contains("onsubmit=\"_spFormOnSubmitWrapper();\"", this.page);
+            StringAssert.IsMatch("WebForm_OnSubmit = function \\(\\) \\{\\s*_spFormOnSubmitWrapper\\(\\);null;\\s*return true;", this.page);
             StringAssert.Contains("_spOriginalFormAction = document.forms[0].action;_spSuppressFormOnSubmitWrapper=true;", this.page);
             Assert.AreEqual(1, this.Matches("(PageRequestManager._initialize)").Length);
         }
