@@ -71,7 +71,7 @@ namespace RadGridAutoRefreshWebPart
             this.Controls.Add(oRadAjaxManager);
             // Registers the manager under its type in Page.Items, where RadAjaxManager.GetCurrent
             // looks it up.
-            this.Page.Items.Add(typeof(RadAjaxManager), oRadAjaxManager);
+            this.Page.Items[typeof(RadAjaxManager)] = oRadAjaxManager;
 
 
             RadGrid objGrid = CreateRadGrid();

@@ -80,6 +80,8 @@ namespace RadGridAutoRefreshWebPart.Tests
             StringAssert.IsMatch("WebForm_OnSubmit = function \\(\\) \\{\\s*_spFormOnSubmitWrapper\\(\\);null;\\s*return true;", this.page);
             StringAssert.Contains("_spOriginalFormAction = document.forms[0].action;_spSuppressFormOnSubmitWrapper=true;", this.page);
             Assert.AreEqual(1, this.Matches("(PageRequestManager._initialize)").Length);
+            this.page = new WebClient().DownloadString(Address + "?parts=2");
+            Assert.AreEqual(10, this.Cells("StockTicker").Length);
         }
 
         [Test]

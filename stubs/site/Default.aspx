@@ -1,9 +1,12 @@
 <%@ Page Language="C#" %>
-<%-- Stand-in for a SharePoint page: its form's submit wrapper, and the web part added while the page initialises. --%>
+<%-- Stand-in for a SharePoint page: its form's submit wrapper, and the web parts (one, or ?parts=N) added while the page initialises. --%>
 <script runat="server">
     protected void Page_Init(object sender, EventArgs e)
     {
-        this.Zone.Controls.Add(new global::RadGridAutoRefreshWebPart.RadGridAutoRefreshWebPart { ID = "WebPart1" });
+        for (int i = 1; i <= int.Parse(this.Request["parts"] ?? "1"); i++)
+        {
+            this.Zone.Controls.Add(new global::RadGridAutoRefreshWebPart.RadGridAutoRefreshWebPart { ID = "WebPart" + i });
+        }
     }
 </script>
 <!DOCTYPE html>
