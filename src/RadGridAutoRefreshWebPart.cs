@@ -101,7 +101,7 @@ namespace RadGridAutoRefreshWebPart
         /// </summary>
         protected void submit_Click(object sender, EventArgs e)
         {
-            ((System.Web.UI.WebControls.Label)this.FindControl("selectionLable")).Text = "Selected items: " + ((Telerik.Web.UI.RadGrid)this.FindControl("RadGrid1")).SelectedIndexes.Count.ToString();
+            ((System.Web.UI.WebControls.Label)this.FindControl("selectionLable")).Text = "Selected items: " + ((RadGrid)this.FindControl("RadGrid1")).SelectedIndexes.Count.ToString();
         }
 
 
@@ -111,8 +111,8 @@ namespace RadGridAutoRefreshWebPart
         /// </summary>
         protected void combo_SelectedIndexChanged(object o, RadComboBoxSelectedIndexChangedEventArgs e)
         {
-            ((Telerik.Web.UI.RadGrid)this.FindControl("RadGrid1")).MasterTableView.SortExpressions.Clear();
-            ((Telerik.Web.UI.RadGrid)this.FindControl("RadGrid1")).Rebind();
+            ((RadGrid)this.FindControl("RadGrid1")).MasterTableView.SortExpressions.Clear();
+            ((RadGrid)this.FindControl("RadGrid1")).Rebind();
         }
 
         protected virtual RadGrid CreateRadGrid()
@@ -174,7 +174,7 @@ namespace RadGridAutoRefreshWebPart
 
             // Seeded from the current millisecond (0 to 999), so two refreshes in the same
             // millisecond of different seconds repeat the same values.
-            System.Random rand = new Random(System.DateTime.Now.Millisecond);
+            Random rand = new Random(DateTime.Now.Millisecond);
             // Always five rows; with the default page size of 10 they fit on one page.
             for (int i = 0; i < 5; i++)
             {
